@@ -1,0 +1,16 @@
+namespace Peltaro
+{
+	public enum Because
+	{
+		NotImplemented,
+		ThisShouldNeverHappen,
+		UserFunctionExpected,
+		MethodInfoExpected,
+		UserFunctionAttributesExpected,
+		ParameterExpected,
+		PseudoAbstractMethodCalled,
+		FormPseudoAbstractMethodCalled,
+		NotAllViewsAreForms,
+		ThereCanBeOnlyOne,
+	}
+}

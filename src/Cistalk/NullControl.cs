@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace Peltaro.Cistalk
+{
+	public class NullControl : Control
+	{
+	}
+}

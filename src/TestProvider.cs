@@ -1,0 +1,14 @@
+using System.Configuration.Provider;
+
+namespace Peltaro {
+	/// <summary>
+	/// Placeholder provider; constructing it only logs a to-do.
+	/// </summary>
+	public class TestProvider : ProviderBase 
+    {
+        public TestProvider()
+        {
+            Log.Todo();
+        }
+    }
+}

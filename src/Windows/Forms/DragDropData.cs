@@ -1,0 +1,10 @@
+namespace Peltaro.Windows.Forms
+{
+	public enum DragDropData
+	{
+		File,
+		Folder,
+		Files,
+		Folders,
+	}
+}
