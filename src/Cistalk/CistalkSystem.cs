@@ -205,6 +205,7 @@ namespace Peltaro.Cistalk
 			Peltaro.Cmd.Commands.Initialize();
 			CommandUis=new Peltaro.Cmd.CommandUis();
 			_nullControl=new NullControl();
+			Options=new Options();
 
             // Filter installation is deferred to the first idle so the main form exists by then.
             Application.Idle+=Application_FirstIdle;

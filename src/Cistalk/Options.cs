@@ -6,7 +6,6 @@ using Peltaro;
 using Peltaro.Text;
 using Peltaro.Configuration;
 using Peltaro.Cistalk;
-using Peltaro.Tools;
 using Peltaro.Windows.Forms;
 using Peltaro.Properties;
 using Peltaro.Cistalk.Htm;
@@ -189,6 +188,7 @@ namespace Peltaro.Cistalk {
 			// cNotifyIcon
 			// 
 			cNotifyIcon.ContextMenuStrip=cMenu;
+			cNotifyIcon.Icon=((System.Drawing.Icon)(resources.GetObject("cNotifyIcon.Icon")));
 			cNotifyIcon.Visible=true;
 			// 
 			// cMenu

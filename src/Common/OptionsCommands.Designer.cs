@@ -51,6 +51,7 @@ namespace Peltaro.Common
             this.cCommandsListView.TabIndex = 1;
             this.cCommandsListView.UseCompatibleStateImageBehavior = false;
             this.cCommandsListView.View = System.Windows.Forms.View.List;
+            this.cCommandsListView.DoubleClick += new System.EventHandler(this.cCommandsListView_DoubleClick);
             // 
             // cLargeImageList
             // 

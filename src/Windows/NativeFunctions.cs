@@ -19,6 +19,9 @@ namespace Peltaro.Windows
         [DllImport("User32.DLL")]
         public static extern int SendMessage(IntPtr hWnd, int Msg, int wParam, int[] lParam);
 
+        public const int SWP_NOACTIVATE = 0x0010;
+        public const int SWP_SHOWWINDOW = 0x0040;
+
         [DllImport("user32")]
         public static extern bool SetWindowPos(int hWnd, int hWndInsertAfter, int X, int Y, int cx, int cy, int uFlags);
 

@@ -53,9 +53,7 @@ namespace Peltaro.Cistalk.SystemWindows {
         {
             get
             {
-                // The getter always yields 100,100 and never reads the stored value, so the
-                // setter's value and the 100,200 default are not seen here.
-                return new Point(100, 100);
+                return (Point)this["TestPoint"];
             }
             set
             {

@@ -17,7 +17,7 @@ namespace Peltaro.Windows.Forms
         }
 
         /// <summary>
-        /// Every value converts to the same fixed text, whatever its TopicId.
+        /// A descriptor converts to the text of its TopicId.
         /// </summary>
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
@@ -26,18 +26,18 @@ namespace Peltaro.Windows.Forms
                 return null;
             }
 
-            return "Gut";
+            return ((UiDescriptor)value).TopicId.ToString(culture);
         }
 
         /// <summary>
-        /// Any string yields a descriptor with topic id 1000. The text is not parsed.
+        /// The string is parsed as the TopicId.
         /// </summary>
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             if (!(value is String))
                 return null;
 
-            return new UiDescriptor(1000);
+            return new UiDescriptor(int.Parse((String)value, culture));
         }
     }
 }
