@@ -51,13 +51,6 @@ namespace Peltaro.Tests
 	{
 		static HostForm _host;
 
-		static Ui()
-		{
-			// The desktop stand-ins (xdg-open, explorer.exe) are found on PATH.
-			string bin = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/bin"));
-			Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
-		}
-
 		/// <summary>
 		/// The running host; a new UI thread starts it when there is none.
 		/// </summary>
@@ -67,6 +60,9 @@ namespace Peltaro.Tests
 			{
 				if (_host == null || _host.IsDisposed)
 				{
+					// The desktop stand-ins (xdg-open, explorer.exe) are found on PATH.
+					string bin = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/bin"));
+					Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
 					ManualResetEvent shown = new ManualResetEvent(false);
 					Thread thread = new Thread(() =>
 					{
@@ -119,31 +115,36 @@ namespace Peltaro.Tests
 		public static Answer Press(string button, Action<Form> before = null)
 		{
 			Answer answer = new Answer();
-			Run(() =>
-			{
-				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-				timer.Interval = 100;
-				timer.Tick += (s, e) =>
-				{
-					foreach (Form form in Application.OpenForms)
-					{
-						Button target = form.Modal ? FindButton(form, button) : null;
-						if (target == null)
-							continue;
-						timer.Dispose();
-						FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-						answer.Caption = form.Text;
-						answer.Text = text == null ? null : (string)text.GetValue(form);
-						answer.Dialog = form;
-						if (before != null)
-							before(form);
-						target.PerformClick();
-						return;
-					}
-				};
-				timer.Start();
-			});
+			Run(() => PressOnThisThread(button, answer, before));
 			return answer;
+		}
+
+		/// <summary>
+		/// As Press, from the UI thread itself.
+		/// </summary>
+		public static void PressOnThisThread(string button, Answer answer, Action<Form> before)
+		{
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			timer.Interval = 100;
+			timer.Tick += (s, e) =>
+			{
+				foreach (Form form in Application.OpenForms)
+				{
+					Button target = form.Modal ? FindButton(form, button) : null;
+					if (target == null)
+						continue;
+					timer.Dispose();
+					FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+					answer.Caption = form.Text;
+					answer.Text = text == null ? null : (string)text.GetValue(form);
+					answer.Dialog = form;
+					if (before != null)
+						before(form);
+					target.PerformClick();
+					return;
+				}
+			};
+			timer.Start();
 		}
 
 		static Button FindButton(Control parent, string text)
@@ -178,6 +179,21 @@ namespace Peltaro.Tests
 		}
 
 		/// <summary>
+		/// Runs Program as a host process of its own until it ends; returns its log's lines.
+		/// </summary>
+		public static string[] RunHostProcess(string args)
+		{
+			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + typeof(Program).Assembly.Location + "\" " + args);
+			start.UseShellExecute = false;
+			start.RedirectStandardOutput = true;
+			Process host = Process.Start(start);
+			string log = host.StandardOutput.ReadLine().Replace('\\', '/');
+			if (!host.WaitForExit(60000))
+				host.Kill();
+			return File.ReadAllLines(log);
+		}
+
+		/// <summary>
 		/// The lines the log file holds, read beside the log's own writer.
 		/// </summary>
 		public static string[] LogLines()
@@ -192,6 +208,7 @@ namespace Peltaro.Tests
 		/// </summary>
 		public static string RecordOpened()
 		{
+			Run(() => { });
 			string folder = Path.Combine(Path.GetTempPath(), "peltaro-open-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
 			foreach (string name in new[] { "xdg-open", "explorer.exe" })
