@@ -134,6 +134,18 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
+		public void J3_ResourcesHoldEveryTextAndImageTheCodeReads()
+		{
+			foreach (System.Reflection.PropertyInfo resource in typeof(Properties.Resources).GetProperties(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+				if (resource.Name != "Culture")
+					Assert.NotNull(resource.GetValue(null));
+			Assert.Equal(new Size(120, 20), Properties.Resources.halos.Size);
+			string[] values = { "product", "version", "log", "message", "exception", "date", "time" };
+			string text = string.Format(Properties.Resources.FatalErrorText, values);
+			Assert.All(values, value => Assert.Contains(value, text));
+		}
+
+		[Fact]
 		public void J3_UnexpectedOffersTheDetailsOnTheClipboard()
 		{
 			Ui.Answer answer = Ui.Press("Yes");

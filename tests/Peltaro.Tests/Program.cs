@@ -27,10 +27,7 @@ namespace Peltaro.Tests
 			host.Shown += (s, e) =>
 			{
 				Console.WriteLine(Log.Yields);
-				Timer answer = new Timer();
-				answer.Interval = 500;
-				answer.Tick += (t, a) => Ui.PressOnThisThread("OK", new Ui.Answer(), null);
-				answer.Start();
+				Ui.PressOnThisThread("OK", new Ui.Answer(), null, false);
 				host.Invalidate();
 				Timer close = new Timer();
 				close.Interval = 1500;

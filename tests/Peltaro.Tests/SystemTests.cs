@@ -180,7 +180,11 @@ namespace Peltaro.Tests
 					TreeNode method = self.Nodes.Cast<TreeNode>().Single(n => n.Text == "Methods").Nodes["Clear"];
 					members.SelectedNode = method;
 					Assert.Contains("CustomAttributes", info.Text);
+					// Every inspector still open or subscribed tries the method on its own object,
+					// and reports a mismatch; those reports are answered.
+					System.Windows.Forms.Timer others = Ui.PressOnThisThread("OK", new Ui.Answer(), null, false);
 					CistalkSystem.DoIt(method.Tag);
+					others.Dispose();
 					Assert.Equal("", host.cFirst.Text);
 
 					BindingNavigator bar = Find<BindingNavigator>(inspector, "cToolStrip");

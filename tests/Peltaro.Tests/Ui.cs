@@ -109,7 +109,6 @@ namespace Peltaro.Tests
 		{
 			public string Caption;
 			public string Text;
-			public Form Dialog;
 		}
 
 		public static Answer Press(string button, Action<Form> before = null)
@@ -120,9 +119,9 @@ namespace Peltaro.Tests
 		}
 
 		/// <summary>
-		/// As Press, from the UI thread itself.
+		/// As Press, from the UI thread itself; unless once, it goes on pressing until disposed.
 		/// </summary>
-		public static void PressOnThisThread(string button, Answer answer, Action<Form> before)
+		public static System.Windows.Forms.Timer PressOnThisThread(string button, Answer answer, Action<Form> before, bool once = true)
 		{
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 			timer.Interval = 100;
@@ -133,11 +132,11 @@ namespace Peltaro.Tests
 					Button target = form.Modal ? FindButton(form, button) : null;
 					if (target == null)
 						continue;
-					timer.Dispose();
+					if (once)
+						timer.Dispose();
 					FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
 					answer.Caption = form.Text;
 					answer.Text = text == null ? null : (string)text.GetValue(form);
-					answer.Dialog = form;
 					if (before != null)
 						before(form);
 					target.PerformClick();
@@ -145,6 +144,7 @@ namespace Peltaro.Tests
 				}
 			};
 			timer.Start();
+			return timer;
 		}
 
 		static Button FindButton(Control parent, string text)
@@ -204,19 +204,16 @@ namespace Peltaro.Tests
 		}
 
 		/// <summary>
-		/// A folder first on PATH whose xdg-open and explorer.exe record what they were asked to open.
+		/// A folder first on PATH whose explorer.exe records what it was asked to show.
 		/// </summary>
 		public static string RecordOpened()
 		{
 			Run(() => { });
 			string folder = Path.Combine(Path.GetTempPath(), "peltaro-open-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
-			foreach (string name in new[] { "xdg-open", "explorer.exe" })
-			{
-				string script = Path.Combine(folder, name);
-				File.WriteAllText(script, "#!/bin/sh\necho \"$*\" >> \"" + folder + "/opened\"\n");
-				Process.Start("chmod", "+x \"" + script + "\"").WaitForExit();
-			}
+			string script = Path.Combine(folder, "explorer.exe");
+			File.WriteAllText(script, "#!/bin/sh\necho \"$*\" >> \"" + folder + "/opened\"\n");
+			Process.Start("chmod", "+x \"" + script + "\"").WaitForExit();
 			Environment.SetEnvironmentVariable("PATH", folder + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
 			return Path.Combine(folder, "opened");
 		}
