@@ -11,8 +11,8 @@ namespace TD.SandDock
 {
 	public class DockControl : TabPage
 	{
-		public Size FloatingSize;
-		public Guid Guid;
+		public Size FloatingSize { get; set; }
+		public Guid Guid { get; set; }
 	}
 
 	public class TabbedDocument : DockControl
