@@ -15,17 +15,26 @@ namespace Peltaro.Tests
 	public class ControlTests
 	{
 		/// <summary>
+		/// Shows a form holding the controls below the host; called on the UI thread.
+		/// </summary>
+		static Form ShowForm(params Control[] controls)
+		{
+			Form form = new Form();
+			form.StartPosition = FormStartPosition.Manual;
+			form.Bounds = new Rectangle(0, 220, 400, 250);
+			form.Controls.AddRange(controls);
+			form.Show();
+			return form;
+		}
+
+		/// <summary>
 		/// Runs the action on the UI thread with a shown form holding the controls.
 		/// </summary>
 		static void OnForm(Action<Form> action, params Control[] controls)
 		{
 			Ui.Run(() =>
 			{
-				Form form = new Form();
-				form.StartPosition = FormStartPosition.Manual;
-				form.Bounds = new Rectangle(0, 220, 400, 250);
-				form.Controls.AddRange(controls);
-				form.Show();
+				Form form = ShowForm(controls);
 				try
 				{
 					action(form);
@@ -40,23 +49,14 @@ namespace Peltaro.Tests
 		[Fact]
 		public void J15_TreeViewMenuOffersOneLevelPerDepthAndActsOnTheClickedNode()
 		{
-			TreeView tree = null;
-			Form form = null;
-			Ui.Run(() =>
-			{
-				form = new Form();
-				form.StartPosition = FormStartPosition.Manual;
-				form.Bounds = new Rectangle(0, 220, 400, 250);
-				tree = new TreeView();
-				tree.Dock = DockStyle.Fill;
-				TreeNode root = new TreeNode("root");
-				root.Tag = "root tag";
-				root.Nodes.Add(new TreeNode("child", new[] { new TreeNode("grandchild") }));
-				tree.Nodes.Add(root);
-				new TreeViewContextMenu(tree);
-				form.Controls.Add(tree);
-				form.Show();
-			});
+			TreeView tree = new TreeView();
+			tree.Dock = DockStyle.Fill;
+			TreeNode root = new TreeNode("root");
+			root.Tag = "root tag";
+			root.Nodes.Add(new TreeNode("child", new[] { new TreeNode("grandchild") }));
+			tree.Nodes.Add(root);
+			new TreeViewContextMenu(tree);
+			Form form = Ui.Get(() => ShowForm(tree));
 			try
 			{
 				Rectangle bounds = Ui.Get(() => tree.Nodes[0].Bounds);
@@ -123,9 +123,7 @@ namespace Peltaro.Tests
 			ContextMenuStrip strip = null;
 			Ui.Run(() =>
 			{
-				form = new Form();
-				form.Controls.Add(box);
-				form.Show();
+				form = ShowForm(box);
 				new TextBoxBaseContextMenu().TextBoxBase = box;
 				strip = box.ContextMenuStrip;
 				box.Text = "some words";
@@ -193,15 +191,7 @@ namespace Peltaro.Tests
 			strict.HandleComma = false;
 			strict.HandleMinus = false;
 			strict.Top = 30;
-			Form form = null;
-			Ui.Run(() =>
-			{
-				form = new Form();
-				form.StartPosition = FormStartPosition.Manual;
-				form.Bounds = new Rectangle(0, 220, 400, 100);
-				form.Controls.AddRange(new Control[] { box, strict });
-				form.Show();
-			});
+			Form form = Ui.Get(() => ShowForm(box, strict));
 			try
 			{
 				Ui.MoveTo(box, 5, 5);
@@ -260,7 +250,7 @@ namespace Peltaro.Tests
 				g.FillRectangle(Brushes.Blue, 32, 0, 16, 16);
 			}
 			HoverButton button = new HoverButton();
-			Form form = null;
+			button.ImageStrip = strip;
 			Func<Color> shown = () => Ui.Get(() =>
 			{
 				using (Bitmap bitmap = new Bitmap(16, 16))
@@ -269,15 +259,7 @@ namespace Peltaro.Tests
 					return bitmap.GetPixel(8, 8);
 				}
 			});
-			Ui.Run(() =>
-			{
-				form = new Form();
-				form.StartPosition = FormStartPosition.Manual;
-				form.Bounds = new Rectangle(0, 220, 200, 100);
-				button.ImageStrip = strip;
-				form.Controls.Add(button);
-				form.Show();
-			});
+			Form form = Ui.Get(() => ShowForm(button));
 			try
 			{
 				Assert.Equal(new Size(16, 16), Ui.Get(() => button.Size));
@@ -335,15 +317,7 @@ namespace Peltaro.Tests
 			combo.Items.AddRange(new object[] { "first", "second" });
 			int raised = 0;
 			new ComboBoxSelectionChangeWorkaraound(combo).SelectionChangeCommitted += (s, e) => raised++;
-			Form form = null;
-			Ui.Run(() =>
-			{
-				form = new Form();
-				form.StartPosition = FormStartPosition.Manual;
-				form.Bounds = new Rectangle(0, 220, 200, 100);
-				form.Controls.Add(combo);
-				form.Show();
-			});
+			Form form = Ui.Get(() => ShowForm(combo));
 			try
 			{
 				Ui.MoveTo(combo, 5, 5);
