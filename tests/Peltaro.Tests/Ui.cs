@@ -60,7 +60,7 @@ namespace Peltaro.Tests
 			{
 				if (_host == null || _host.IsDisposed)
 				{
-					// The desktop stand-ins (xdg-open, explorer.exe) are found on PATH.
+					// The desktop stand-in explorer.exe is found on PATH.
 					string bin = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/bin"));
 					Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
 					ManualResetEvent shown = new ManualResetEvent(false);
@@ -204,18 +204,14 @@ namespace Peltaro.Tests
 		}
 
 		/// <summary>
-		/// A folder first on PATH whose explorer.exe records what it was asked to show.
+		/// A new file where the project's explorer.exe (stubs/bin) records what it was asked to show.
 		/// </summary>
 		public static string RecordOpened()
 		{
 			Run(() => { });
-			string folder = Path.Combine(Path.GetTempPath(), "peltaro-open-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-			string script = Path.Combine(folder, "explorer.exe");
-			File.WriteAllText(script, "#!/bin/sh\necho \"$*\" >> \"" + folder + "/opened\"\n");
-			Process.Start("chmod", "+x \"" + script + "\"").WaitForExit();
-			Environment.SetEnvironmentVariable("PATH", folder + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
-			return Path.Combine(folder, "opened");
+			string record = Path.Combine(Path.GetTempPath(), "peltaro-opened-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("PELTARO_EXPLORER_RECORD", record);
+			return record;
 		}
 
 		public static string Opened(string record)
