@@ -251,7 +251,7 @@ namespace Peltaro.Text
         static public string FromClipboard()
         {
             System.Windows.Forms.IDataObject iData = System.Windows.Forms.Clipboard.GetDataObject();
-            if (!iData.GetDataPresent(typeof(System.String)))
+            if (iData == null || !iData.GetDataPresent(typeof(System.String)))
                 return "";
 
             string text = (String)iData.GetData(typeof(System.String));
@@ -260,14 +260,14 @@ namespace Peltaro.Text
 
         static public string ModifyTabs(string text, bool remove)
         {
-            // Splitting on LF leaves each CRLF's CR at the end of its piece. Turning it back into
-            // CRLF restores the break when the pieces are appended, e.g. "a\r\nb" gives "a\r\n"
-            // and "b".
+            // Splitting on LF leaves each CRLF's CR at the end of its piece. Giving each piece but
+            // the last its LF back restores the break when the pieces are appended, e.g. "a\r\nb"
+            // gives "a\r\n" and "b", and "a\nb" gives "a\n" and "b".
             string[] lines = text.Split( '\n' );
             int len = lines.Length;
-            for ( int i = 0; i < len; ++i )
+            for ( int i = 0; i < len - 1; ++i )
             {
-                lines[i] = lines[i].Replace("\r", "\r\n");
+                lines[i] += "\n";
             }
 
             StringBuilder result = new StringBuilder( text.Length + len );
@@ -351,6 +351,8 @@ namespace Peltaro.Text
                         }
                     case '\r':
                         {
+                            if (wasReturn)
+                                result.Append('\n');
                             wasReturn = true;
                             break;
                         }
@@ -367,6 +369,9 @@ namespace Peltaro.Text
 
                 result.Append(chr);
             }
+
+            if (wasReturn)
+                result.Append('\n');
 
             return result.ToString();
         }
@@ -395,9 +400,9 @@ namespace Peltaro.Text
                         int w, h;
                         g.MeasureString(ss.ToString(), font, new SizeF(width, 1f), StringFormat.GenericDefault, out w, out h);
                         Log.Trace(w, h);
-                        // MeasureString reports the number of characters that fit the box. Zero is
-                        // taken to mean the last character overflowed the width.
-                        if (w == 0) // wraps
+                        // MeasureString reports the number of characters that fit the box. Fewer
+                        // than were measured means the last character overflowed the width.
+                        if (w < ss.Length) // wraps
                         {
                             // Drops the overflowing character so it starts the next row. crlf is
                             // empty for the first row, so no leading break is written.

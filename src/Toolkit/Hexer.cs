@@ -148,9 +148,9 @@ namespace Peltaro.Toolkit
 			{
 				// Pads a short last line so its letters align with full lines: each missing byte
 				// is 3 characters, each missing group space 1, plus the separator. With 10 bytes,
-				// 6 are missing: 6/4 + 18 + 1 = 20 blanks.
+				// 6 are missing and 2 groups lack their space: 2 + 18 + 1 = 21 blanks.
 				i = 16 - i;
-				int blanks = i/4 + i*3 + 1;
+				int blanks = (i+3)/4 + i*3 + 1;
 				HexBytes.Append(' ',blanks);
 				Complete.Append(HexBytes);
 				Complete.Append(HexLetters);

@@ -51,8 +51,10 @@ namespace Peltaro.Tests
 
 			Assert.Equal("\ta\r\n\tb", TextString.ModifyTabs("a\r\nb", false));
 			Assert.Equal("\ta\r\n", TextString.ModifyTabs("a\r\n", false));
+			Assert.Equal("\tone\n\ttwo\n", TextString.ModifyTabs("one\ntwo\n", false));
 			Assert.Equal("a\r\n b", TextString.ModifyTabs("\ta\r\n  b", true));
 			Assert.Equal("a\r\nb\r\nc\r\n", TextString.NormalizeCrLf("a\nb\rc\r\n"));
+			Assert.Equal("x\r\n\r\ny\r\n", TextString.NormalizeCrLf("x\r\ry\r"));
 			Assert.Equal("an Apple", TextString.NounWithArticle("Apple"));
 			Assert.Equal("a Pear", TextString.NounWithArticle("Pear"));
 			Assert.Equal("x", TextString.TrimWhitespace("\r\n \tx\t"));
@@ -75,26 +77,27 @@ namespace Peltaro.Tests
 			{
 				using (Font font = new Font(FontFamily.GenericMonospace, 10))
 				{
-					// Mono's MeasureString never reports an overflowing character, so under Mono only
-					// the source lines are kept; elsewhere they are also broken to the width.
 					string[] lines = TextString.GetLines(TextString.CharWrapped("abcdefghij\nxy", font, 45, Ui.Host.Handle));
+					Assert.True(lines.Length > 2);
 					Assert.Equal("abcdefghij", string.Concat(lines.Take(lines.Length - 1)));
 					Assert.Equal("xy", lines.Last());
 				}
 				Clipboard.SetText("clipped");
 				Assert.Equal("clipped", TextString.FromClipboard());
+				Clipboard.Clear();
+				Assert.Equal("", TextString.FromClipboard());
 			});
 		}
 
 		[Fact]
 		public void J22_HexDumpsPadTheLastLine()
 		{
-			byte[] bytes = Enumerable.Range(0x41, 20).Select(b => (byte)b).ToArray();
+			byte[] bytes = Enumerable.Range(0x41, 22).Select(b => (byte)b).ToArray();
 			bytes[1] = 0x0A;
 			string[] lines = Hexer.AsHexDump(bytes).Split(new[] { Environment.NewLine }, StringSplitOptions.None);
 			Assert.Equal("41 0A 43 44  45 46 47 48  49 4A 4B 4C  4D 4E 4F 50   A.CDEFGHIJKLMNOP", lines[0]);
-			Assert.Equal("51 52 53 54" + new string(' ', 42) + "QRST", lines[1]);
-			Assert.Equal(lines[0].IndexOf("A.C"), lines[1].IndexOf("QRST"));
+			Assert.Equal("51 52 53 54  55 56" + new string(' ', 35) + "QRSTUV", lines[1]);
+			Assert.Equal(lines[0].IndexOf("A.C"), lines[1].IndexOf("QRSTUV"));
 			Assert.Equal(Environment.NewLine, Hexer.AsHexDump(new byte[0]));
 
 			string dump = Hexer.ToHex(new MemoryStream(new byte[] { 1, 2 }));
