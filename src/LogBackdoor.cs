@@ -212,7 +212,7 @@ namespace Peltaro {
 			}
 
 			// The caller reads Answer or Breaked on the returned form after it closes.
-			mb.ShowDialog();
+			mb.Answer = mb.ShowDialog();
 
 			_location = mb.Location;
 			_size = mb.Size;

@@ -33,6 +33,7 @@ namespace Peltaro
                 case LogCategory.Trace:
                 case LogCategory.Progress:
                 case LogCategory.Audit:
+                case LogCategory.UnitTest:
                     return;
             }
             new LogUserRequest(e).ShowDialog();

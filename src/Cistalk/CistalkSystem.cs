@@ -299,12 +299,14 @@ namespace Peltaro.Cistalk
 			Log.Trace();
 		}
 		/// <summary>
-		/// Unhooks the filter and persists all settings once when the UI thread ends.
+		/// Unhooks the filter, persists all settings and disposes the options console once when the UI
+		/// thread ends.
 		/// </summary>
 		private void 	Application_ThreadExit(object sender, EventArgs e) {
 		    Application.ThreadExit-=Application_ThreadExit;
 		    Application.RemoveMessageFilter(this);
 		    Peltaro.Properties.Settings.Default.Save();
+		    Options.Dispose();
 		}
         private void Halo_Disposed(object sender, EventArgs e) {
             _halo=null;

@@ -146,6 +146,30 @@ namespace Peltaro.Tests
 			Assert.Null(Ui.Get(() => Commands.Execute<TestTick>()));
 			Assert.NotEqual(before, Ui.Get(() => host.cCheck.Checked));
 
+			// A hidden check box on the form is passed over for the visible one in a panel.
+			CheckBox inPanel = new CheckBox();
+			Panel panel = new Panel();
+			panel.Controls.Add(inPanel);
+			Ui.Run(() =>
+			{
+				host.Controls.Add(panel);
+				host.cCheck.Visible = false;
+			});
+			try
+			{
+				Assert.Null(Ui.Get(() => Commands.Execute<TestTick>()));
+				Assert.True(inPanel.Checked);
+				Assert.NotEqual(before, host.cCheck.Checked);
+			}
+			finally
+			{
+				Ui.Run(() =>
+				{
+					host.Controls.Remove(panel);
+					host.cCheck.Visible = true;
+				});
+			}
+
 			Ui.Run(() => host.cCheck.Enabled = false);
 			try
 			{

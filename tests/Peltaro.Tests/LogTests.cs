@@ -24,15 +24,17 @@ namespace Peltaro.Tests
 			{
 				Log.Trace("tab\there", "pipe|and\\");
 				Log.Audit("{0} of {1}", 1, null);
+				Assert.True(System.Threading.Tasks.Task.Run(() => Log.Unit("no box")).Wait(5000));
 			}
 			finally
 			{
 				Log.Yield -= handler;
 			}
 			string[] lines = Ui.LogLines();
-			Assert.EndsWith("|T|Peltaro.Tests|LogTests|J1_EntriesGoEscapedToTheLogFileAndToSubscribers|tab\\there|pipe\\0x7Cand\\\\|", lines[lines.Length - 2]);
-			Assert.EndsWith("|A|Peltaro.Tests|LogTests|J1_EntriesGoEscapedToTheLogFileAndToSubscribers|1 of (null)|", lines[lines.Length - 1]);
-			Assert.Equal(new[] { LogCategory.Trace, LogCategory.Audit }, yielded.Select(e => e.Category).ToArray());
+			Assert.EndsWith("|T|Peltaro.Tests|LogTests|J1_EntriesGoEscapedToTheLogFileAndToSubscribers|tab\\there|pipe\\0x7Cand\\\\|", lines[lines.Length - 3]);
+			Assert.EndsWith("|A|Peltaro.Tests|LogTests|J1_EntriesGoEscapedToTheLogFileAndToSubscribers|1 of (null)|", lines[lines.Length - 2]);
+			Assert.EndsWith("|no box|", lines[lines.Length - 1]);
+			Assert.Equal(new[] { LogCategory.Trace, LogCategory.Audit, LogCategory.UnitTest }, yielded.Select(e => e.Category).ToArray());
 			Assert.Equal(yielded[0].Counter + 1, yielded[1].Counter);
 		}
 
@@ -208,7 +210,7 @@ namespace Peltaro.Tests
 		{
 			Ui.Answer answer = Ui.Press("No", dialog => dialog.Location = new Point(40, 50));
 			LogBackdoor first = Ui.Get(() => LogBackdoor.showDialog("text", "caption", MessageBoxButtons.YesNo, MessageBoxIcon.Question));
-			Assert.Equal(DialogResult.No, first.DialogResult);
+			Assert.Equal(DialogResult.No, first.Answer);
 			Assert.Equal("caption", answer.Caption);
 			Assert.NotNull(Ui.Get(() => ((PictureBox)first.Controls["myPictureBox"]).Image));
 
@@ -216,7 +218,7 @@ namespace Peltaro.Tests
 			Ui.Press("OK", dialog => location = dialog.Location);
 			LogBackdoor second = Ui.Get(() => LogBackdoor.showDialog("text", "caption", MessageBoxButtons.OK, MessageBoxIcon.Hand));
 			Assert.Equal(new Point(40, 50), location);
-			Assert.Equal(DialogResult.OK, second.DialogResult);
+			Assert.Equal(DialogResult.OK, second.Answer);
 			Assert.Equal(new[] { "ShowLog", "Break", "Terminate" }, Ui.Get(() => ((ToolStrip)second.Controls["myToolStrip"]).Items.Cast<ToolStripItem>().Select(item => item.Text).ToArray()));
 		}
 

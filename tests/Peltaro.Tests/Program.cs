@@ -7,7 +7,8 @@ namespace Peltaro.Tests
 	/// <summary>
 	/// Run as a process of its own, a host program with an entry assembly: it catches unhandled
 	/// exceptions, crashes once while painting when asked to ("crash"), answers every error box,
-	/// and then closes its main form so that the UI thread ends. It prints the path of its log.
+	/// and then closes its main form so that the UI thread ends. It prints the path of its log, and
+	/// logs whether the options console was disposed.
 	/// </summary>
 	public static class Program
 	{
@@ -35,6 +36,7 @@ namespace Peltaro.Tests
 				close.Start();
 			};
 			Application.Run(host);
+			Log.Trace("options disposed", CistalkSystem.Options.IsDisposed);
 		}
 	}
 }

@@ -25,6 +25,27 @@ namespace Peltaro.Tests
 			return Application.OpenForms.Cast<Form>().LastOrDefault(match);
 		}
 
+		static int _calls;
+
+		public static void CountCall()
+		{
+			_calls++;
+		}
+
+		/// <summary>
+		/// Does It on a static method, which every inspector that receives Do It runs once; returns
+		/// how many did.
+		/// </summary>
+		static int InspectorsDoingIt()
+		{
+			return Ui.Get(() =>
+			{
+				int before = _calls;
+				CistalkSystem.DoIt(typeof(SystemTests).GetMethod("CountCall"));
+				return _calls - before;
+			});
+		}
+
 		[Fact]
 		public void J9_SystemWatchesFocusAndMouseOfTheWorldView()
 		{
@@ -67,6 +88,7 @@ namespace Peltaro.Tests
 		{
 			string[] lines = Ui.RunHostProcess("");
 			Assert.Contains(lines, line => line.Contains("|Settings|SettingsSavingEventHandler|False|"));
+			Assert.Contains(lines, line => line.EndsWith("|options disposed|True|"));
 			Assert.DoesNotContain(lines, line => line.Contains("|E|"));
 		}
 
@@ -180,8 +202,8 @@ namespace Peltaro.Tests
 					TreeNode method = self.Nodes.Cast<TreeNode>().Single(n => n.Text == "Methods").Nodes["Clear"];
 					members.SelectedNode = method;
 					Assert.Contains("CustomAttributes", info.Text);
-					// Every inspector still open or subscribed tries the method on its own object,
-					// and reports a mismatch; those reports are answered.
+					// Every other inspector that was never closed tries the method on its own
+					// object and reports a mismatch; those reports are answered.
 					System.Windows.Forms.Timer others = Ui.PressOnThisThread("OK", new Ui.Answer(), null, false);
 					CistalkSystem.DoIt(method.Tag);
 					others.Dispose();
@@ -200,12 +222,16 @@ namespace Peltaro.Tests
 					host.cFirst.Text = "again";
 					bar.Items["sRefresh"].PerformClick();
 					Assert.Equal("self", members.SelectedNode.Text);
+					Assert.Empty(inspector.FoundNodes);
+					bar.Items["bindingNavigatorMovePreviousItem"].PerformClick();
 					inspector.Bounds = new Rectangle(20, 30, 450, 420);
 				});
 			}
 			finally
 			{
+				int open = InspectorsDoingIt();
 				Ui.Run(() => inspector.Close());
+				Assert.Equal(open - 1, InspectorsDoingIt());
 			}
 			Peltaro.Windows.Forms.WindowBoundsAndState saved = Properties.Settings.Default.InspectorWindow;
 			Assert.Equal(new[] { 20, 30, 450, 420 }, new[] { saved._x, saved._y, saved._w, saved._h });

@@ -512,6 +512,7 @@ namespace Peltaro.Cistalk.SystemWindows
         {
             // Settings are saved on every close, including after a modal showDialog.
             Properties.Settings.Default.InspectorWindow.Save( this );
+            CistalkSystem.DoItRequest -= new EventHandler( CistalkSystem_DoItRequest );
             base.OnClosed( e );
         }
         #endregion
@@ -838,6 +839,9 @@ namespace Peltaro.Cistalk.SystemWindows
 
         void sRefresh_Click( object sender, EventArgs e )
         {
+            // The old hits point at nodes of the trees that are rebuilt, so they are dropped.
+            myFoundNodes.Clear();
+            cBindingSourceFound.DataSource = null;
             InspectIt( myObject );
         }
 

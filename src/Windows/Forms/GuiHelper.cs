@@ -142,7 +142,7 @@ namespace Peltaro.Windows.Forms
 			Queue<Control> queue = new Queue<Control>();
 			foreach(Control c in CistalkSystem.WorldView.Controls)
 			{
-				if(c.GetType() != typeof(MdiClient))
+				if(c.GetType() != typeof(MdiClient) && c.Visible)
 				{
 					queue.Enqueue(c);
 				}
