@@ -43,6 +43,8 @@ namespace Peltaro
                 }
                 myTextBoxBase = value;
                 myTextBoxBase.ContextMenuStrip = myMenuStrip;
+                // Mono's built-in menu would be shown before the strip; on .NET it is null already.
+                myTextBoxBase.ContextMenu = null;
                 // The Opening handler is added on each successful assignment, so assigning several
                 // times adds it again.
                 myMenuStrip.Opening += new System.ComponentModel.CancelEventHandler(myMenuStrip_Opening);

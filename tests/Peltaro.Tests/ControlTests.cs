@@ -78,11 +78,19 @@ namespace Peltaro.Tests
 					items.Cast<MenuItem>().Single(item => item.Text == "Expand All of This").PerformClick();
 					Assert.True(tree.Nodes[0].Nodes[0].IsExpanded);
 					items.Cast<MenuItem>().Single(item => item.Text == "Do It").PerformClick();
-					items.Cast<MenuItem>().Single(item => item.Text == "Delete This").PerformClick();
-					Assert.Empty(tree.Nodes);
 				});
 				CistalkSystem.DoItRequest -= request;
 				Assert.Equal("root tag", asked);
+
+				bounds = Ui.Get(() => tree.Nodes[0].Nodes[0].Bounds);
+				Ui.MoveTo(tree, bounds.X + 5, bounds.Y + bounds.Height / 2);
+				Ui.Xdo("click", "3");
+				Ui.Xdo("key", "Escape");
+				Ui.Run(() =>
+				{
+					tree.ContextMenu.MenuItems.Cast<MenuItem>().Single(item => item.Text == "Delete This").PerformClick();
+					Assert.Empty(tree.Nodes[0].Nodes);
+				});
 			}
 			finally
 			{
@@ -127,18 +135,22 @@ namespace Peltaro.Tests
 				new TextBoxBaseContextMenu().TextBoxBase = box;
 				strip = box.ContextMenuStrip;
 				box.Text = "some words";
-				box.Select(0, 4);
-				strip.Show(box, 0, 0);
-				Assert.True(strip.Items["Copy"].Enabled);
-				strip.Close();
-				strip.Items["Copy"].PerformClick();
-				strip.Items["Delete"].PerformClick();
-				Assert.Equal(" words", box.Text);
 			});
 			try
 			{
+				Ui.MoveTo(box, 5, 5);
+				Ui.Xdo("click", "3");
 				Ui.Run(() =>
 				{
+					Assert.True(strip.Visible);
+					strip.Close();
+					box.Select(0, 4);
+					strip.Show(box, 0, 0);
+					Assert.True(strip.Items["Copy"].Enabled);
+					strip.Close();
+					strip.Items["Copy"].PerformClick();
+					strip.Items["Delete"].PerformClick();
+					Assert.Equal(" words", box.Text);
 					box.Select(0, 0);
 					strip.Show(box, 0, 0);
 					Assert.False(strip.Items["Copy"].Enabled);
@@ -199,9 +211,9 @@ namespace Peltaro.Tests
 				Ui.Xdo("type", "--delay", "50", "1a.5,x-");
 				Ui.MoveTo(strict, 5, 5);
 				Ui.Xdo("click", "1");
-				Ui.Xdo("type", "--delay", "50", "1,2-3");
+				Ui.Xdo("type", "--delay", "50", "1,2-3.4");
 				Assert.Equal("1,5,-", Ui.Get(() => box.Text));
-				Assert.Equal("123", Ui.Get(() => strict.Text));
+				Assert.Equal("1234", Ui.Get(() => strict.Text));
 			}
 			finally
 			{
@@ -325,12 +337,14 @@ namespace Peltaro.Tests
 				Ui.Xdo("type", "--delay", "50", "typed");
 				Assert.Equal(0, raised);
 				// The user picks "second" from the drop-down list. Mono commits the selection
-				// after the text has changed, so the event comes with the next text change.
+				// after the text has followed it, so the event comes at once, and typing after it
+				// raises nothing.
 				Ui.MoveTo(combo, Ui.Get(() => combo.Width) - 8, 5);
 				Ui.Xdo("click", "1");
 				Ui.MoveTo(combo, 20, Ui.Get(() => combo.Height) + 22);
 				Ui.Xdo("click", "1");
 				Assert.Equal("second", Ui.Get(() => combo.Text));
+				Assert.Equal(1, raised);
 				Ui.Xdo("type", "--delay", "50", "ab");
 				Assert.Equal(1, raised);
 			}

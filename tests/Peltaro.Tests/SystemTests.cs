@@ -259,6 +259,7 @@ namespace Peltaro.Tests
 			Ui.Idle();
 			Point click = Ui.Get(() => host.cFirst.PointToScreen(new Point(20, 5)));
 			Rectangle editor = Rectangle.Empty;
+			Color closeHandle = Color.Empty;
 			Halo halo = null;
 			Ui.Run(() =>
 			{
@@ -275,6 +276,12 @@ namespace Peltaro.Tests
 						return;
 					watch.Dispose();
 					editor = halo.editor.RectangleToScreen(halo.editor.ClientRectangle);
+					// The close handle sits in the middle of the top-left of the halo's 5x5 cells.
+					using (Bitmap shot = new Bitmap(halo.Width, halo.Height))
+					{
+						halo.DrawToBitmap(shot, new Rectangle(Point.Empty, halo.Size));
+						closeHandle = shot.GetPixel(halo.Width / 10, (halo.Height - halo.editor.Height) / 10);
+					}
 				};
 				watch.Start();
 			});
@@ -290,6 +297,7 @@ namespace Peltaro.Tests
 			for (int i = 0; i < 50 && editor.IsEmpty; i++)
 				Thread.Sleep(100);
 			Assert.False(editor.IsEmpty);
+			Assert.NotEqual(halo.TransparencyKey.ToArgb(), closeHandle.ToArgb());
 			xdo("mousemove " + (editor.X + editor.Width - 3) + " " + (editor.Y + 3));
 			xdo("click 1");
 			xdo("type --delay 50 XY");

@@ -23,9 +23,12 @@ namespace Peltaro.Windows.Forms
 
         private void comboBox_SelectionChangeCommitted(object sender, EventArgs e)
         {
-            // Only marks the commit; the event fires on the next text change, after the text has
-            // followed the selection.
-            comboBox_SelectionChangeCommitted_workaraound = true;
+            // The event fires at once when the text already shows the selection; else the commit is
+            // marked and the event fires on the next text change, after the text has followed it.
+            if (comboBox.Text == comboBox.GetItemText(comboBox.SelectedItem))
+                OnSelectionChangeCommitted();
+            else
+                comboBox_SelectionChangeCommitted_workaraound = true;
         }
 
         private void comboBox_TextChanged(object sender, EventArgs e)

@@ -49,8 +49,9 @@ namespace Peltaro.Windows.Forms
                 case '.':
                     if (_handleComma) {
                         e.KeyChar = ','; // virtually handles MSIL/CLS/Python floating point representation independent to regional settings
+                        break;
                     }
-                    break;
+                    goto default;
                 case '\b':
                     break;          // allow backspace
                 case ',':

@@ -84,7 +84,7 @@ namespace Peltaro.Windows.Forms
         {
             // BeginUpdate and EndUpdate suppress repainting while the tree changes.
             treeView.BeginUpdate();
-            treeView.Nodes.Remove(clickedNode);
+            clickedNode.Remove();
             treeView.EndUpdate();
         }
 
