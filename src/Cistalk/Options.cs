@@ -262,6 +262,9 @@ namespace Peltaro.Cistalk {
 		protected override void Dispose(bool disposing) {	
 			if(disposing&&components!=null) 
 				components.Dispose();
+			// Mono's NotifyIcon(IContainer) does not join the container; disposing it twice is harmless.
+			if(disposing)
+				cNotifyIcon.Dispose();
 			base.Dispose(disposing);
 		}
 		private void cMessageTrace_CheckedChanged(object sender, EventArgs e) {

@@ -8,7 +8,7 @@ namespace Peltaro.Tests
 	/// Run as a process of its own, a host program with an entry assembly: it catches unhandled
 	/// exceptions, crashes once while painting when asked to ("crash"), answers every error box,
 	/// and then closes its main form so that the UI thread ends. It prints the path of its log, and
-	/// logs whether the options console was disposed.
+	/// logs when the tray icon is disposed.
 	/// </summary>
 	public static class Program
 	{
@@ -35,8 +35,8 @@ namespace Peltaro.Tests
 				close.Tick += (t, a) => host.Close();
 				close.Start();
 			};
+			CistalkSystem.Options.cNotifyIcon.Disposed += (s, e) => Log.Trace("tray icon disposed");
 			Application.Run(host);
-			Log.Trace("options disposed", CistalkSystem.Options.IsDisposed);
 		}
 	}
 }

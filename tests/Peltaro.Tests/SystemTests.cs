@@ -88,7 +88,7 @@ namespace Peltaro.Tests
 		{
 			string[] lines = Ui.RunHostProcess("");
 			Assert.Contains(lines, line => line.Contains("|Settings|SettingsSavingEventHandler|False|"));
-			Assert.Contains(lines, line => line.EndsWith("|options disposed|True|"));
+			Assert.Contains(lines, line => line.EndsWith("|tray icon disposed|"));
 			Assert.DoesNotContain(lines, line => line.Contains("|E|"));
 		}
 
