@@ -2,7 +2,8 @@
  * Stand-in for the Windows API that Peltaro calls (user32, kernel32), for Mono on Linux.
  * Peltaro.dll.config maps the DLL names here. GetFocus, SendMessage and SetWindowPos hand on to
  * Mono's own window system, System.Windows.Forms.XplatUI, through the runtime functions that the
- * mono executable exports; WindowFromPoint walks the X11 window tree down from the root;
+ * mono executable exports; a window that SetWindowPos shows is painted at once, as Windows paints
+ * the topmost window first; WindowFromPoint walks the X11 window tree down from the root;
  * QueryPerformanceFrequency and QueryPerformanceCounter read the monotonic clock.
  */
 #include <stdint.h>
@@ -51,7 +52,12 @@ int SetWindowPos(int hwnd, int after, int x, int y, int cx, int cy, int flags)
 	if (flags & SWP_SHOWWINDOW) {
 		uint8_t visible = 1, activate = !(flags & SWP_NOACTIVATE);
 		void *show[] = { &handle, &visible, &activate };
+		int whole[] = { 0, 0, cx, cy };
+		uint8_t clear = 0;
+		void *invalidate[] = { &handle, whole, &clear };
 		xplatui("SetVisible", 3, show);
+		xplatui("Invalidate", 3, invalidate);
+		xplatui("UpdateWindow", 1, show);
 	}
 	return 1;
 }

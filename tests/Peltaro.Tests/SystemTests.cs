@@ -277,10 +277,11 @@ namespace Peltaro.Tests
 					watch.Dispose();
 					editor = halo.editor.RectangleToScreen(halo.editor.ClientRectangle);
 					// The close handle sits in the middle of the top-left of the halo's 5x5 cells.
-					using (Bitmap shot = new Bitmap(halo.Width, halo.Height))
+					using (Bitmap shot = new Bitmap(1, 1))
+					using (Graphics screen = Graphics.FromImage(shot))
 					{
-						halo.DrawToBitmap(shot, new Rectangle(Point.Empty, halo.Size));
-						closeHandle = shot.GetPixel(halo.Width / 10, (halo.Height - halo.editor.Height) / 10);
+						screen.CopyFromScreen(halo.PointToScreen(new Point(halo.Width / 10, (halo.Height - halo.editor.Height) / 10)), Point.Empty, shot.Size);
+						closeHandle = shot.GetPixel(0, 0);
 					}
 				};
 				watch.Start();
