@@ -9,7 +9,7 @@ namespace Peltaro
 	{
 		public static string Encrypt(string text, string password)
 		{
-			return Encrypt(Encoding.ASCII, text, password);
+			return Encrypt(Encoding.UTF8, text, password);
 		}
 
 		public static string Encrypt(Encoding encoding, string text, string password)
@@ -32,6 +32,11 @@ namespace Peltaro
 
 		public static string Decrypt(string text, string password)
 		{
+			return Decrypt(Encoding.UTF8, text, password);
+		}
+
+		public static string Decrypt(Encoding encoding, string text, string password)
+		{
 			CspParameters csp = new CspParameters(1, "Microsoft Enhanced Cryptographic Provider v1.0");
 			PasswordDeriveBytes pdb = new PasswordDeriveBytes(password, null, "SHA-1", 1, csp);
 			byte[] key = pdb.CryptDeriveKey("RC2", "SHA1", 0, new byte[8]);
@@ -42,16 +47,16 @@ namespace Peltaro
 			byte[] data = Convert.FromBase64String(text);
 			MemoryStream memStream = new MemoryStream(data);
 			CryptoStream cryStream = new CryptoStream(memStream, decryptor, CryptoStreamMode.Read);
-			StringBuilder result = new StringBuilder();
+			MemoryStream result = new MemoryStream();
 			int value = 0;
 			do
 			{
 				value = cryStream.ReadByte();
 				if (-1 != value)
-					result.Append((char)value);
+					result.WriteByte((byte)value);
 			}
 			while (-1 != value);
-			return result.ToString();
+			return encoding.GetString(result.ToArray());
 		}
 	}
 }

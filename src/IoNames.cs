@@ -25,7 +25,10 @@ namespace Peltaro
 
 		public static string EnsureFolderExistsForFilename(string pathName)
 		{
-			EnsureFolderExistsForPathname(Path.GetDirectoryName(pathName));
+			string folder = Path.GetDirectoryName(pathName);
+			// A plain file name has no folder to create.
+			if (!string.IsNullOrEmpty(folder))
+				EnsureFolderExistsForPathname(folder);
 			return pathName;
 		}
 

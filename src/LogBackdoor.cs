@@ -191,7 +191,8 @@ namespace Peltaro {
 			}
 #pragma warning disable 612, 618
 			// A copy is taken so the image does not share the system icon's bitmap.
-			mb.myPictureBox.Image = new Bitmap(icondraw.ToBitmap());
+			using (Bitmap iconBitmap = icondraw.ToBitmap())
+				mb.myPictureBox.Image = new Bitmap(iconBitmap);
 #pragma warning restore 612, 618
 			
 			if (buttons == MessageBoxButtons.YesNo) {

@@ -117,7 +117,7 @@ namespace Peltaro
             // as "[index] |text|".
             sMessages.AppendFormat("{0}.{1}.{2}", e.Namespace, e.TypeName, e.MethodName);
             sMessages.Append(Environment.NewLine);
-            for (int i = 0; i < e.Messages.Length; i++)
+            for (int i = 0; e.Messages != null && i < e.Messages.Length; i++)
             {
                 sMessages.Append(Environment.NewLine);
                 sMessages.AppendFormat("[{0}] |{1}|", i, e.Messages[i]);

@@ -45,15 +45,15 @@ namespace Peltaro.Cmd {
     #region M: AddCommands
 
     /// <summary>
-    /// Creates one instance of every exported Command subclass. Each one needs a public
-    /// parameterless constructor, or Activator throws.
+    /// Creates one instance of every exported Command subclass that is not abstract. Each one
+    /// needs a public parameterless constructor, or Activator throws.
     /// </summary>
     private static void AddCommands(Assembly assembly) {
       Type typeBase = typeof(Command);
       Type[] types = assembly.GetExportedTypes();
       List<Command> newCommands = null;
       foreach (Type type in types) {
-        if (type != typeBase && typeBase.IsAssignableFrom(type)) {
+        if (type != typeBase && !type.IsAbstract && typeBase.IsAssignableFrom(type)) {
           if (newCommands == null) {
             newCommands = new List<Command>();
           }
@@ -161,8 +161,8 @@ namespace Peltaro.Cmd {
 
     /// <summary>
     /// Among the commands whose GetProperties accepts the visible controls, the one with the
-    /// longest FullName is chosen. Two candidates of equal length count as ambiguous and nothing
-    /// runs.
+    /// longest FullName is chosen. Two candidates of that longest length count as ambiguous and
+    /// nothing runs.
     /// </summary>
     public static void TryExecute(string uiName, object[] args) {
       List<Command> commands = FindCommands(uiName);
@@ -172,6 +172,7 @@ namespace Peltaro.Cmd {
 
       // find most specialized command object:
       Command selectedCommand = null;
+      bool ambiguous = false;
       List<Control> visibleCtls = GuiHelper.GetVisibleControls();
       foreach (Command command in commands) {
 
@@ -181,16 +182,20 @@ namespace Peltaro.Cmd {
           }
           else {
             if (selectedCommand.FullName.Length == command.FullName.Length) {
-              Log.Error("command target not resolved ({0})", uiName);
-              return;  // ambiguous
+              ambiguous = true;
             }
             else if (selectedCommand.FullName.Length < command.FullName.Length) {
               selectedCommand = command;
+              ambiguous = false;
             }
           }
         } // if command
       } // foreach command
 
+      if (ambiguous) {
+        Log.Error("command target not resolved ({0})", uiName);
+        return;  // ambiguous
+      }
       if (selectedCommand != null) {
         ExecuteFullName(selectedCommand.FullName, args);
       }

@@ -12,6 +12,8 @@ namespace Peltaro.Configuration {
 
 		[XmlIgnore]
 		public object Obj;
+		[XmlIgnore]
+		public bool Discarded;
 	}
 	public class SettingObjects : List<SettingObject> {
 		/// <summary>
@@ -59,8 +61,9 @@ namespace Peltaro.Configuration {
 		/// </summary>
 		internal void CleanUp() {
 			Queue<SettingObject> removes = new Queue<SettingObject>();
+			// An entry of the index that was not loaded in this session has no object either; it stays.
 			foreach (SettingObject s in this)
-				if (s.Obj == null)
+				if (s.Obj == null && s.Discarded)
 					removes.Enqueue(s);
 			while (removes.Count > 0) {
 				SettingObject s = removes.Dequeue();
@@ -74,8 +77,10 @@ namespace Peltaro.Configuration {
 		// to save SettingObjects only during the Dispose method is a better strategy.
 		internal void Discard(object obj) {
 			foreach (SettingObject s in this)
-				if (object.ReferenceEquals(s.Obj, obj))
+				if (object.ReferenceEquals(s.Obj, obj)) {
 						s.Obj = null;
+						s.Discarded = true;
+				}
 		}
 	}
 	public class AppSettings : IDisposable {
@@ -122,11 +127,11 @@ namespace Peltaro.Configuration {
 		/// <summary>
 		/// Every object registered so far is written here and only here, so changes made before
 		/// Dispose are kept and ones made after are lost. Entries with a null object are skipped by
-		/// Save and then removed.
+		/// Save, and discarded ones are then removed.
 		/// </summary>
 		public void Dispose() {
 			foreach (SettingObject so in _system) {
-				if (so.Obj == null)
+				if (so.Obj == null && so.Discarded)
 					Log.Trace("deleted", so.QualifiedName);
 				Save(so.FileName, so.Obj);
 			}

@@ -9,6 +9,7 @@ namespace Peltaro.Text
 	{
 		private StringBuilder _sb = new StringBuilder();
 		private string _joiner;
+		private int _count;
 		
 		public JoinedText():this(", ")
 		{
@@ -22,8 +23,9 @@ namespace Peltaro.Text
 
 		public void Append(string part)
 		{
-			// No joiner before the first part, so one part yields just that part.
-			if(_sb.Length > 0) { _sb.Append(_joiner); }
+			// No joiner before the first part, so one part yields just that part; an empty first part
+			// still counts.
+			if(_count++ > 0) { _sb.Append(_joiner); }
 			_sb.Append(part);
 		}
 

@@ -50,6 +50,8 @@ namespace Peltaro.Text
             }
 
             this.Text = builder.ToString();
+            myLines = new String[list.Count];
+            list.CopyTo(myLines, 0);
         }
 
         public string Text

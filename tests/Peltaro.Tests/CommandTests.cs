@@ -51,7 +51,14 @@ namespace Peltaro.Tests
 		}
 	}
 
-	public class TestPick : Command
+	/// <summary>
+	/// An abstract step of a command hierarchy: no command of its own, and the host still starts.
+	/// </summary>
+	public abstract class TestAbstractPick : Command
+	{
+	}
+
+	public class TestPick : TestAbstractPick
 	{
 		public static string Ran;
 

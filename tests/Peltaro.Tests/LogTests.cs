@@ -113,6 +113,7 @@ namespace Peltaro.Tests
 			};
 			Assert.Equal("a of b", show(LogCategory.Information, new[] { "{0} of {1:G}", "a", "b" }).Text);
 			string nl = Environment.NewLine;
+			Assert.Equal("Ns.Type.Method" + nl, show(LogCategory.Warning, null).Text);
 			Assert.Equal("Ns.Type.Method" + nl + nl + "[0] |{0} of {1}|" + nl + "[1] |a|", show(LogCategory.Error, new[] { "{0} of {1}", "a" }).Text);
 			Assert.Equal("plain", show(LogCategory.Warning, new[] { "plain" }).Text);
 			Ui.Answer todo = show(LogCategory.Todo, new[] { "{0}", "a" });

@@ -126,13 +126,15 @@ namespace Peltaro.Tests
 			Assert.True(File.Exists(folder + kept + ".xml"));
 			Assert.False(File.Exists(folder + dropped + ".xml"));
 
+			// A session that loads nothing keeps the index as it is.
+			new AppSettings().Dispose();
 			using (AppSettings settings = new AppSettings())
 			{
-				Note note = settings.TryLoad<Note>(kept);
+				Note note = Assert.IsType<Note>(settings.TryLoad(kept));
+				Assert.Same(note, settings.TryLoad<Note>(kept));
 				Assert.Equal("kept", note.Text);
 				Assert.Equal(Color.FromArgb(10, 20, 30, 40), note.Color.Argb);
 				Assert.Equal(new Rectangle(1, 2, 3, 4), note.Area.Rect);
-				Assert.IsType<Note>(settings.TryLoad(kept));
 				Assert.Null(settings.TryLoad(dropped));
 			}
 		}

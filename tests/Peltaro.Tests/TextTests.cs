@@ -42,6 +42,7 @@ namespace Peltaro.Tests
 			Assert.Equal(new[] { "one", "two", "three", "" }, TextString.GetLines("one\r\ntwo\rthree\n"));
 			Assert.Empty(TextString.GetLines(""));
 			Assert.Equal("a" + Environment.NewLine + "b" + Environment.NewLine, new TextString(new[] { "a", "b" }).Text);
+			Assert.Equal("b", new TextString(new[] { "a", "b" }).GetLine(1));
 
 			string raw = "tab\tcr\rlf\nbar|back\\";
 			string escaped = TextString.Escaped(raw);
@@ -139,6 +140,7 @@ namespace Peltaro.Tests
 			Assert.True(IoNames.IsInvalidFileName("a\0b"));
 			Assert.False(IoNames.IsInvalidFileName("ab"));
 			Assert.Matches(@"^f\.\d{6}\.\d{6}\.\d{3}\.bak$", IoNames.TimedBackupName("f"));
+			Assert.Equal("plain.txt", IoNames.EnsureFolderExistsForFilename("plain.txt"));
 
 			Assert.IsType<Note>(TypeHelper.CreateInstance(typeof(Note).AssemblyQualifiedName));
 			Assert.Null(TypeHelper.CreateInstance("No.Such.Type"));
