@@ -174,7 +174,8 @@ namespace Peltaro.Cistalk
 		}
 		/// <summary>
 		/// Raises MouseEvent with the sender and the control under the cursor; lParam carries
-		/// client coordinates, converted to screen for WindowFromPoint. Any failure, such as an
+		/// client coordinates, converted to screen for WindowFromPoint, or screen coordinates for
+		/// the non-client messages. Any failure, such as an
 		/// unmanaged sender, still raises the event with whatever fields were filled.
 		/// </summary>
 		private static void		OnMouseEvent(Message message) {
@@ -183,7 +184,8 @@ namespace Peltaro.Cistalk
 				args.Sending=Control.FromHandle(message.HWnd);
 				_lastMouseEventSendingControl=args.Sending;
 				Point hit=new Point(message.LParam.ToInt32());
-				hit=args.Sending.PointToScreen(hit);
+				if(message.Msg!=WM_NCMOUSEMOVE&&message.Msg!=WM_NCLBUTTONDOWN)
+					hit=args.Sending.PointToScreen(hit);
 				IntPtr hwnd=WindowFromPoint(hit);
 				args.UnderMouse=Control.FromHandle(hwnd);
 				args.Message=message;

@@ -366,6 +366,8 @@ namespace Peltaro.Cistalk {
                              GraphicsUnit.Pixel,    // units used
                              imAtt);                // imageAttributes
       }
+      bmp.Dispose();
+      imAtt.Dispose();
    }
 
     #endregion M: OnPaint

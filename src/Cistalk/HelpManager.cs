@@ -85,14 +85,14 @@ namespace Peltaro.Cistalk
             string path = HelpNamespace;
             // Swaps the help file extension for the index extension, e.g. "app.chm" becomes
             // "app.cix".
-            path = path.Replace(Path.GetExtension(path), HelpIndexExtension);
+            path = Path.ChangeExtension(path, HelpIndexExtension);
             // A missing index leaves HelpRelations unchanged.
             if (!File.Exists(path))
             {
                 return;
             }
 
-            using (FileStream fileStream = new FileStream(path, FileMode.Open))
+            using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 BinaryFormatter formatter = new BinaryFormatter();
                 formatter.Binder = new HelpRelationsBinder();
@@ -109,7 +109,7 @@ namespace Peltaro.Cistalk
             }
 
             string path = HelpNamespace;
-            path = path.Replace(Path.GetExtension(path), HelpIndexExtension);
+            path = Path.ChangeExtension(path, HelpIndexExtension);
 
             using (FileStream fileStream = new FileStream(path, FileMode.Create))
             {

@@ -251,9 +251,9 @@ namespace Peltaro.Cistalk {
 			// Placement is saved before hiding so the saved state reflects the visible window.
 			Peltaro.Properties.Settings.Default.OptionsWindow.Save(this);
 			Visible=false;
-			// Only an owner-driven close really closes the form; every other close, including the
-			// user's, just hides it so it can be reopened from the tray.
-			if(e.CloseReason!=CloseReason.FormOwnerClosing)
+			// Only the user's close just hides the form so it can be reopened from the tray; a close
+			// that the owner, the application's exit or Windows' shutdown asks for really closes it.
+			if(e.CloseReason==CloseReason.UserClosing)
 				e.Cancel=true;
 		}
 		protected override void OnClosing(CancelEventArgs e) {

@@ -17,6 +17,10 @@ namespace Peltaro.Common
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                Peltaro.Cmd.Commands.CommandsAdded -= new System.EventHandler(Commands_CommandsAdded);
+            }
             base.Dispose(disposing);
         }
 

@@ -12,7 +12,7 @@ namespace Peltaro.Common
 
         /// <summary>
         /// Listens to the static Commands.CommandsAdded event, so the static list holds a reference
-        /// to this page for as long as the event is not unsubscribed.
+        /// to this page until Dispose unsubscribes it.
         /// </summary>
         internal OptionsCommands()
         {

@@ -175,6 +175,16 @@ namespace Peltaro.Tests
 			Ui.Run(() => options.cOpenConsole.PerformClick());
 			Assert.True(Ui.Get(() => options.Visible));
 			Ui.Run(() => options.Close());
+
+			// The application's exit is not cancelled by the console.
+			FormClosingEventArgs exit = new FormClosingEventArgs(CloseReason.ApplicationExitCall, false);
+			Ui.Run(() => typeof(Form).GetMethod("OnFormClosing", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(options, new object[] { exit }));
+			Assert.False(exit.Cancel);
+
+			Peltaro.Common.OptionsCommands commandsPage = Ui.Get(() => new Peltaro.Common.OptionsCommands());
+			Ui.Run(() => commandsPage.Dispose());
+			Delegate added = (Delegate)typeof(Commands).GetField("CommandsAdded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Assert.DoesNotContain(added.GetInvocationList(), handler => handler.Target == commandsPage);
 		}
 
 		[Fact]
@@ -210,6 +220,12 @@ namespace Peltaro.Tests
 					Assert.Equal("", host.cFirst.Text);
 
 					BindingNavigator bar = Find<BindingNavigator>(inspector, "cToolStrip");
+					((ToolStripTextBox)bar.Items["myFindBox"]).Text = "[";
+					Ui.Answer invalid = new Ui.Answer();
+					Ui.PressOnThisThread("OK", invalid, null);
+					bar.Items["sFind"].PerformClick();
+					Assert.NotNull(invalid.Caption);
+					Assert.Empty(inspector.FoundNodes);
 					((ToolStripTextBox)bar.Items["myFindBox"]).Text = "^Text$";
 					bar.Items["sFind"].PerformClick();
 					Assert.Equal(new[] { 0, 1 }, inspector.FoundNodes.Select(n => n.aTabPage).Distinct());
@@ -231,6 +247,8 @@ namespace Peltaro.Tests
 			{
 				int open = InspectorsDoingIt();
 				Ui.Run(() => inspector.Close());
+				Assert.Equal(open - 1, InspectorsDoingIt());
+				Ui.Run(() => new Inspector().Dispose());
 				Assert.Equal(open - 1, InspectorsDoingIt());
 			}
 			Peltaro.Windows.Forms.WindowBoundsAndState saved = Properties.Settings.Default.InspectorWindow;
@@ -340,7 +358,9 @@ namespace Peltaro.Tests
 
 			HelpManager reader = new HelpManager();
 			reader.HelpNamespace = help.HelpNamespace;
-			reader.ShowHelpIndex(null);
+			// Another reader holds the index open and shares it with readers only.
+			using (new FileStream(Path.Combine(folder, "app.cix"), FileMode.Open, FileAccess.Read, FileShare.Read))
+				reader.ShowHelpIndex(null);
 			Assert.Equal("42", reader.HelpRelations["HostForm.cFirst"]);
 			Ui.Run(() => reader.ShowHelpTopic(host.cFirst));
 			reader.ShowHelpFind(null);

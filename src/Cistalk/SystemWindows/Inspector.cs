@@ -66,6 +66,8 @@ namespace Peltaro.Cistalk.SystemWindows
         protected override void Dispose( bool disposing )
         {
             if ( disposing && ( components != null) ) components.Dispose();
+            // A form disposed without being closed stops receiving Do It as well.
+            if ( disposing ) CistalkSystem.DoItRequest -= new EventHandler( CistalkSystem_DoItRequest );
             base.Dispose(disposing);
         }
 
@@ -862,8 +864,18 @@ namespace Peltaro.Cistalk.SystemWindows
             cBindingSourceFound.DataSource = null;
 
             // The find text is used as a case-insensitive regular expression, so "^get_" matches
-            // every property getter in both trees.
-            Regex regex = new Regex( myFindBox.Text, RegexOptions.IgnoreCase );
+            // every property getter in both trees. A text that is no valid pattern is reported and
+            // nothing is searched.
+            Regex regex;
+            try
+            {
+                regex = new Regex( myFindBox.Text, RegexOptions.IgnoreCase );
+            }
+            catch ( ArgumentException ex )
+            {
+                Log.Exception( ex );
+                return;
+            }
             // The tab numbers 0 and 1 must match the page order of cAspectsTabControl.
             // myFoundBinding_CurrentChanged selects the page by this number.
             PerformSearch( 0, cMemberTree, regex );
