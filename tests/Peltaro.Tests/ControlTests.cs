@@ -91,6 +91,14 @@ namespace Peltaro.Tests
 					tree.ContextMenu.MenuItems.Cast<MenuItem>().Single(item => item.Text == "Delete This").PerformClick();
 					Assert.Empty(tree.Nodes[0].Nodes);
 				});
+
+				// Over empty space no node is clicked, and the node actions do nothing.
+				Ui.Run(() => new TreeViewContextMenu(tree));
+				Ui.MoveTo(tree, 5, Ui.Get(() => tree.Height) - 5);
+				Ui.Xdo("click", "3");
+				Ui.Xdo("key", "Escape");
+				Ui.Run(() => tree.ContextMenu.MenuItems.Cast<MenuItem>().Single(item => item.Text == "Delete This").PerformClick());
+				Assert.Equal(1, Ui.Get(() => tree.Nodes.Count));
 			}
 			finally
 			{
@@ -203,6 +211,8 @@ namespace Peltaro.Tests
 			strict.HandleComma = false;
 			strict.HandleMinus = false;
 			strict.Top = 30;
+			int pressed = 0;
+			box.KeyPress += (s, e) => pressed++;
 			Form form = Ui.Get(() => ShowForm(box, strict));
 			try
 			{
@@ -213,6 +223,7 @@ namespace Peltaro.Tests
 				Ui.Xdo("click", "1");
 				Ui.Xdo("type", "--delay", "50", "1,2-3.4");
 				Assert.Equal("1,5,-", Ui.Get(() => box.Text));
+				Assert.Equal(7, pressed);
 				Assert.Equal("1234", Ui.Get(() => strict.Text));
 			}
 			finally
@@ -393,13 +404,19 @@ namespace Peltaro.Tests
 				Assert.Equal("", GuiHelper.AsString(null));
 
 				Panel panel = new Panel();
-				panel.Controls.Add(new Label { Visible = false });
+				Label hidden = new Label { Visible = false };
+				panel.Controls.Add(hidden);
 				Label shown = new Label();
 				panel.Controls.Add(shown);
 				Assert.Same(shown, GuiHelper.GetActiveControl(panel));
 				Form demoted = GuiHelper.ReplaceControlCollection(panel, new Form());
 				Assert.Same(demoted, panel.Controls.Cast<Control>().Single());
 				Assert.False(demoted.TopLevel);
+				Assert.True(hidden.IsDisposed && shown.IsDisposed);
+				Label added = new Label();
+				panel.Controls.Add(added);
+				GuiHelper.ReplaceControlCollection(panel, new Label());
+				Assert.True(demoted.IsDisposed && added.IsDisposed);
 
 				SplitContainer split = new SplitContainer { Width = 200, Panel1MinSize = 30, Panel2MinSize = 40 };
 				GuiHelper.TrySetSplitterDistance(split, 5);

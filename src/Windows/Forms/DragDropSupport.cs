@@ -13,6 +13,8 @@ namespace Peltaro.Windows.Forms
 		private DragDropData _expectedData;
 		
 		private static string _itemSeparator;
+
+		private string _separatorOfThis;
 	
 		static DragDropSupport()
 		{
@@ -21,9 +23,10 @@ namespace Peltaro.Windows.Forms
 		
 		public DragDropSupport(TextBox textBox, DragDropData expectedData, string itemSeparator)
 		{
-			// The separator is static, so every instance shares the one set by the latest
-			// constructor.
+			// The static separator serves ExpectsFilesOrFolders; each instance sets its own again
+			// before a drop.
 			_itemSeparator = itemSeparator;
+			_separatorOfThis = itemSeparator;
 			_textBox = textBox;
 			_textBox.AllowDrop = true;
 			_textBox.DragEnter += new DragEventHandler(TextBox_DragEnter);
@@ -39,6 +42,7 @@ namespace Peltaro.Windows.Forms
 
 		private void TextBox_DragDrop(object sender, DragEventArgs e)
 		{
+			_itemSeparator = _separatorOfThis;
 			(sender as TextBox).Text = ExpectsFilesOrFolders(e.Data, _expectedData);
 		}
 			

@@ -37,9 +37,9 @@ namespace Peltaro.Windows.Forms
 		public static Form ReplaceControlCollection(Control control, Form form)
 		{
 			control.SuspendLayout();
-			// Disposing a child removes it from the collection being enumerated, so some children
-			// may be skipped; Clear then removes the rest.
-			foreach(Control oldChild in control.Controls) { oldChild.Dispose(); }
+			// Disposing a child removes it from the collection, so a copy of it is enumerated and
+			// every child is disposed.
+			foreach(Control oldChild in new System.Collections.ArrayList(control.Controls)) { oldChild.Dispose(); }
 			control.Controls.Clear();
 			DemoteForm(form);
 			control.Controls.Add(form);
@@ -53,7 +53,7 @@ namespace Peltaro.Windows.Forms
 		public static Control ReplaceControlCollection(Control control, Control child)
 		{
 			control.SuspendLayout();
-			foreach(Control oldChild in control.Controls) { oldChild.Dispose(); }
+			foreach(Control oldChild in new System.Collections.ArrayList(control.Controls)) { oldChild.Dispose(); }
 			control.Controls.Clear();
 			control.Controls.Add(child);
 			child.Dock = DockStyle.Fill;
@@ -66,8 +66,8 @@ namespace Peltaro.Windows.Forms
 		public static void TrySetSplitterDistance(SplitContainer splitContainer, int distance)
 		{
 			int pane1Min = splitContainer.Panel1MinSize;
-			// The largest distance that still leaves Panel2 its minimum width.
-			int pane2Min = splitContainer.Width - splitContainer.Panel2MinSize;
+			// The largest distance that still leaves the splitter and Panel2 its minimum width.
+			int pane2Min = splitContainer.Width - splitContainer.Panel2MinSize - splitContainer.SplitterWidth;
 			
 			if(distance<pane1Min)distance=pane1Min;
 			if(distance>pane2Min)distance=pane2Min;

@@ -23,7 +23,11 @@ namespace Peltaro.Windows.Forms
             get { return _imageStrip; }
             set {
                 // Copies the image, so the strip is frames side by side, each as wide as the strip
-                // is high.
+                // is high. The copy and attributes of an earlier strip are released.
+                if (_imageStrip != null) {
+                    _imageStrip.Dispose();
+                    _imageAttr.Dispose();
+                }
                 _imageStrip = new Bitmap(value);
                 Color foo = _imageStrip.GetPixel(0, 0);
                 _imageAttr = new ImageAttributes();

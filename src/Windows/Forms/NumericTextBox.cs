@@ -68,7 +68,7 @@ namespace Peltaro.Windows.Forms
                 // like Tab.
                 case '\r':            // may lead to complete text selection
                     e.KeyChar = '\t'; // Instead move to next/other item in form.
-                    return;
+                    break;
                 default:
                     // Checks only the typed key, so pasted text and repeated commas or minus signs
                     // are not filtered.
@@ -78,6 +78,8 @@ namespace Peltaro.Windows.Forms
                     }
                     break;
             }
+            // KeyPress handlers see the key as it was changed or rejected above.
+            base.OnKeyPress(e);
         }
 
     }

@@ -31,7 +31,8 @@ namespace Peltaro.Windows.Forms
         private void TreeViewMouseClick(object sender, MouseEventArgs e)
         {
             // Only right clicks update clickedNode, and every node action below works on it rather
-            // than on the selection. GetNodeAt returns null over empty space.
+            // than on the selection. GetNodeAt returns null over empty space, and before any right
+            // click it is null too: the node actions then do nothing.
             if (MouseButtons.Right == e.Button)
             {
                 clickedNode = treeView.GetNodeAt(e.Location);
@@ -82,6 +83,7 @@ namespace Peltaro.Windows.Forms
 
         private void DeleteThis(object sender, EventArgs e)
         {
+            if (clickedNode == null) return;
             // BeginUpdate and EndUpdate suppress repainting while the tree changes.
             treeView.BeginUpdate();
             clickedNode.Remove();
@@ -90,18 +92,21 @@ namespace Peltaro.Windows.Forms
 
         private void DoIt(object sender, EventArgs e)
         {
+            if (clickedNode == null) return;
             treeView.SelectedNode = clickedNode;
             CistalkSystem.DoIt(clickedNode.Tag);
         }
 
         private void InspectIt(object sender, EventArgs e)
         {
+            if (clickedNode == null) return;
             treeView.SelectedNode = clickedNode;
             CistalkSystem.InspectIt(clickedNode.Tag);
         }
 
         private void InspectNode(object sender, EventArgs e)
         {
+            if (clickedNode == null) return;
             treeView.SelectedNode = clickedNode;
             CistalkSystem.InspectIt(clickedNode);
         }
@@ -137,6 +142,7 @@ namespace Peltaro.Windows.Forms
 
         private void ExpandThis(object sender, EventArgs e)
         {
+            if (clickedNode == null) return;
             treeView.BeginUpdate();
             clickedNode.Expand();
             treeView.SelectedNode = clickedNode;
@@ -145,6 +151,7 @@ namespace Peltaro.Windows.Forms
 
         private void CollapseThis(object sender, EventArgs e)
         {
+            if (clickedNode == null) return;
             treeView.BeginUpdate();
             clickedNode.Collapse();
             treeView.SelectedNode = clickedNode;
@@ -153,6 +160,7 @@ namespace Peltaro.Windows.Forms
 
         private void CollapseAllButThis(object sender, EventArgs e)
         {
+            if (clickedNode == null) return;
             treeView.BeginUpdate();
             // Collapses everything, reopens the ancestors so the clicked node is visible, then
             // expands its whole subtree.
@@ -170,6 +178,7 @@ namespace Peltaro.Windows.Forms
 
         private void ExpandAllOfThis(object sender, EventArgs e)
         {
+            if (clickedNode == null) return;
             treeView.BeginUpdate();
             clickedNode.ExpandAll();
             treeView.EndUpdate();
