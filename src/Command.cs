@@ -85,8 +85,7 @@ namespace Peltaro
             if (_uiAttr == null) {
                 return CanExecute();        // no further constraints
             }
-            List<Control> deletemeforclarity = FilterUiControls(visiblecontrols);
-            foreach (Control ctrl in deletemeforclarity) {
+            foreach (Control ctrl in FilterUiControls(visiblecontrols)) {
                 // Throws if the setter was not found, since _uiSetter stays null when no matching
                 // property exists.
                 _uiSetter.SetValue(this, ctrl, null);

@@ -261,24 +261,23 @@ namespace Peltaro {
                         a[0]=builder.ToString();
                      }
 
-            object[] m = a;
             string[] vp = null;
-            if (m != null) {
-               if (m.Length > 1 && m[0] != null 
-                   && m[0] is string && ((string)m[0]).IndexOf('{') != -1) { 
+            if (a != null) {
+               if (a.Length > 1 && a[0] != null 
+                   && a[0] is string && ((string)a[0]).IndexOf('{') != -1) { 
                   vp = new string[1];
-                  object[] objs = new object[m.Length - 1];
-                  for (int i = 1; i < m.Length; i++) {
-                     object mm = m[i];
-                     objs[i-1] = mm == null ? "(null)" : mm;
+                  object[] objs = new object[a.Length - 1];
+                  for (int i = 1; i < a.Length; i++) {
+                     object x = a[i];
+                     objs[i-1] = x == null ? "(null)" : x;
                   }
-                  vp[0] = string.Format((string)m[0], objs);
+                  vp[0] = string.Format((string)a[0], objs);
                }
                else {
-                  vp = new string[m.Length];
-                  for (int i=0; i<m.Length; i++) {
-                     object mm = m[i];
-                      vp[i] = mm == null ? "(null)" : mm.ToString();
+                  vp = new string[a.Length];
+                  for (int i=0; i<a.Length; i++) {
+                     object x = a[i];
+                      vp[i] = x == null ? "(null)" : x.ToString();
                   }
                }
             }
