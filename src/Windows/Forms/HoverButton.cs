@@ -29,10 +29,10 @@ namespace Peltaro.Windows.Forms
                     _imageAttr.Dispose();
                 }
                 _imageStrip = new Bitmap(value);
-                Color foo = _imageStrip.GetPixel(0, 0);
+                Color transparentColor = _imageStrip.GetPixel(0, 0);
                 _imageAttr = new ImageAttributes();
                 // The top-left pixel colour is drawn as transparent wherever it appears.
-                _imageAttr.SetColorKey(foo, foo);
+                _imageAttr.SetColorKey(transparentColor, transparentColor);
                 _dy = _imageStrip.Height;
                 _rect = new Rectangle(0, 0, _dy, _dy);
                 _x = 0;
