@@ -63,7 +63,7 @@ namespace Peltaro
         private void myMenuStrip_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
             bool bClipboardContainsText = Clipboard.ContainsText();
-            bool bTextSelected = (0 == myTextBoxBase.SelectionLength) ? false : true;
+            bool bTextSelected = 0 != myTextBoxBase.SelectionLength;
 
             Undo.Enabled = myTextBoxBase.CanUndo;
             Cut.Enabled = bTextSelected;

@@ -45,7 +45,7 @@ namespace Peltaro.Configuration {
 		internal object FindObject(string filename) {
 			foreach (SettingObject s in this)
 				if (s.FileName == filename)
-					return s.Obj == null ? null : s.Obj;
+					return s.Obj;
 
 			return null;
 		}

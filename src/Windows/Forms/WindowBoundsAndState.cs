@@ -49,7 +49,7 @@ namespace Peltaro.Windows.Forms {
 			form.Bounds = new Rectangle(_x, _y, _w, _h);
 			// The state is set after the bounds, so a maximized window returns to the saved normal
 			// bounds.
-			form.WindowState = (FormWindowState) _state;
+			form.WindowState = _state;
 		}
 	}
 }
