@@ -98,7 +98,7 @@ namespace Peltaro.Tests
 	public class CommandTests
 	{
 		[Fact]
-		public void J6_CommandsAreFoundAndRunByTypeFullNameAndUiName()
+		public void CommandsAreFoundAndRunByTypeFullNameAndUiName()
 		{
 			HostForm host = Ui.Host;
 			Command ping = Commands.GetCommand<TestPing>();
@@ -123,7 +123,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J6_BuildCommandNameSplitsAtTheSecondCapitalAndStopsAtAnUnderscore()
+		public void BuildCommandNameSplitsAtTheSecondCapitalAndStopsAtAnUnderscore()
 		{
 			Assert.Equal("Open.FileDialog", Command.BuildCommandName("OpenFileDialog"));
 			Assert.Equal("Edit.Copy", Command.BuildCommandName("cEditCopy"));
@@ -133,7 +133,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J6_TryExecuteRunsTheMostSpecificCommandAndRefusesATie()
+		public void TryExecuteRunsTheMostSpecificCommandAndRefusesATie()
 		{
 			Ui.Run(() => Commands.TryExecute("Test.Pick", new object[0]));
 			Assert.Equal(typeof(Deeper.TestPick).FullName, TestPick.Ran);
@@ -146,7 +146,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J6_ACommandIsBoundToAVisibleControlAndRefusedWhenItCannotRun()
+		public void ACommandIsBoundToAVisibleControlAndRefusedWhenItCannotRun()
 		{
 			HostForm host = Ui.Host;
 			bool before = Ui.Get(() => host.cCheck.Checked);
@@ -193,7 +193,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J6_ARunningCommandRefusesToBeEnteredAgain()
+		public void ARunningCommandRefusesToBeEnteredAgain()
 		{
 			int runs = TestAgain.Runs;
 			Assert.Null(Ui.Get(() => Commands.Execute<TestAgain>()));
@@ -203,7 +203,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J7_EditCommandsActOnTheFocusedTextBox()
+		public void EditCommandsActOnTheFocusedTextBox()
 		{
 			HostForm host = Ui.Host;
 			Ui.Run(() =>
@@ -229,7 +229,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J8_ToolbarItemsRunTheirCommandsAndAreEnabledOnlyWhenTheyCan()
+		public void ToolbarItemsRunTheirCommandsAndAreEnabledOnlyWhenTheyCan()
 		{
 			HostForm host = Ui.Host;
 			Ui.Run(() => host.cCheck.Focus());

@@ -47,7 +47,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J15_TreeViewMenuOffersOneLevelPerDepthAndActsOnTheClickedNode()
+		public void TreeViewMenuOffersOneLevelPerDepthAndActsOnTheClickedNode()
 		{
 			TreeView tree = new TreeView();
 			tree.Dock = DockStyle.Fill;
@@ -107,7 +107,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J15_ListViewMenuSwitchesTheViewAndInspects()
+		public void ListViewMenuSwitchesTheViewAndInspects()
 		{
 			ListView list = new ListView();
 			OnForm(form =>
@@ -132,7 +132,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J15_TextBoxMenuEditsTheTextAndRefusesASecondMenu()
+		public void TextBoxMenuEditsTheTextAndRefusesASecondMenu()
 		{
 			TextBox box = new TextBox();
 			Form form = null;
@@ -184,7 +184,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J15_ClipBoardSupportCopiesAndCollectsSelectedNodes()
+		public void ClipBoardSupportCopiesAndCollectsSelectedNodes()
 		{
 			TreeView tree = new TreeView();
 			new ClipBoardSupport(tree);
@@ -204,7 +204,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J16_NumericTextBoxLetsOnlyNumbersThrough()
+		public void NumericTextBoxLetsOnlyNumbersThrough()
 		{
 			NumericTextBox box = new NumericTextBox();
 			NumericTextBox strict = new NumericTextBox();
@@ -233,7 +233,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J16_RadioButtonGroupBoxValueIsTheCheckedTabIndex()
+		public void RadioButtonGroupBoxValueIsTheCheckedTabIndex()
 		{
 			RadioButtonGroupBox group = new RadioButtonGroupBox();
 			RadioButton three = new RadioButton();
@@ -263,7 +263,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J16_HoverButtonShowsTheFrameOfTheMouseState()
+		public void HoverButtonShowsTheFrameOfTheMouseState()
 		{
 			Bitmap strip = new Bitmap(48, 16);
 			using (Graphics g = Graphics.FromImage(strip))
@@ -312,7 +312,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J16_FilteredComboCellShowsTheDisplayMemberOfItsValue()
+		public void FilteredComboCellShowsTheDisplayMemberOfItsValue()
 		{
 			Choice[] all = { new Choice { Name = "one" }, new Choice { Name = "two" } };
 			DataGridView grid = new DataGridView();
@@ -334,7 +334,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J16_ComboWorkaroundRaisesOnlyAfterACommittedSelection()
+		public void ComboWorkaroundRaisesOnlyAfterACommittedSelection()
 		{
 			ComboBox combo = new ComboBox();
 			combo.Items.AddRange(new object[] { "first", "second" });
@@ -366,7 +366,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J16_DragDropTakesFilesFoldersOrText()
+		public void DragDropTakesFilesFoldersOrText()
 		{
 			char sep = Path.DirectorySeparatorChar;
 			DataObject files = new DataObject(DataFormats.FileDrop, new[] { "/a", "/b" + sep });
@@ -384,7 +384,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J17_FormHelpersWorkOnTheWorldView()
+		public void FormHelpersWorkOnTheWorldView()
 		{
 			HostForm host = Ui.Host;
 			string record = Ui.RecordOpened();

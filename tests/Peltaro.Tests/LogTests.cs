@@ -15,7 +15,7 @@ namespace Peltaro.Tests
 	public class LogTests
 	{
 		[Fact]
-		public void J1_EntriesGoEscapedToTheLogFileAndToSubscribers()
+		public void EntriesGoEscapedToTheLogFileAndToSubscribers()
 		{
 			List<LogEventArgs> yielded = new List<LogEventArgs>();
 			LogEventHandler handler = (s, e) => yielded.Add(e);
@@ -31,15 +31,15 @@ namespace Peltaro.Tests
 				Log.Yield -= handler;
 			}
 			string[] lines = Ui.LogLines();
-			Assert.EndsWith("|T|Peltaro.Tests|LogTests|J1_EntriesGoEscapedToTheLogFileAndToSubscribers|tab\\there|pipe\\0x7Cand\\\\|", lines[lines.Length - 3]);
-			Assert.EndsWith("|A|Peltaro.Tests|LogTests|J1_EntriesGoEscapedToTheLogFileAndToSubscribers|1 of (null)|", lines[lines.Length - 2]);
+			Assert.EndsWith("|T|Peltaro.Tests|LogTests|EntriesGoEscapedToTheLogFileAndToSubscribers|tab\\there|pipe\\0x7Cand\\\\|", lines[lines.Length - 3]);
+			Assert.EndsWith("|A|Peltaro.Tests|LogTests|EntriesGoEscapedToTheLogFileAndToSubscribers|1 of (null)|", lines[lines.Length - 2]);
 			Assert.EndsWith("|no box|", lines[lines.Length - 1]);
 			Assert.Equal(new[] { LogCategory.Trace, LogCategory.Audit, LogCategory.UnitTest }, yielded.Select(e => e.Category).ToArray());
 			Assert.Equal(yielded[0].Counter + 1, yielded[1].Counter);
 		}
 
 		[Fact]
-		public void J1_StatusAndProgressGoOnlyToTheirHandlersWhenSubscribed()
+		public void StatusAndProgressGoOnlyToTheirHandlersWhenSubscribed()
 		{
 			LogEventArgs status = null;
 			LogEventHandler handler = (s, e) => status = e;
@@ -56,11 +56,11 @@ namespace Peltaro.Tests
 			Assert.DoesNotContain(Ui.LogLines(), line => line.EndsWith("|busy|"));
 
 			Log.Progress("unheard");
-			Assert.EndsWith("|P|Peltaro.Tests|LogTests|J1_StatusAndProgressGoOnlyToTheirHandlersWhenSubscribed|unheard|", Ui.LogLines().Last());
+			Assert.EndsWith("|P|Peltaro.Tests|LogTests|StatusAndProgressGoOnlyToTheirHandlersWhenSubscribed|unheard|", Ui.LogLines().Last());
 		}
 
 		[Fact]
-		public void J1_ThrowLogsBeforeItThrows()
+		public void ThrowLogsBeforeItThrows()
 		{
 			Exception thrown = null;
 			Ui.Answer answer = Ui.Press("OK");
@@ -73,7 +73,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J2_MessageBoxesAskTheUserAndReturnTheAnswer()
+		public void MessageBoxesAskTheUserAndReturnTheAnswer()
 		{
 			Ui.Answer answer = Ui.Press("No");
 			Assert.Equal(DialogResult.No, Ui.Get(() => Log.MsgBoxYesNo("Delete {0}?", "x")));
@@ -90,7 +90,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J2_ExceptionListsTheWholeChain()
+		public void ExceptionListsTheWholeChain()
 		{
 			Exception chain = new InvalidOperationException("outer", new ArgumentException("inner"));
 			Ui.Answer answer = Ui.Press("OK");
@@ -103,7 +103,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J2_UserRequestFormatsOnlyWhenTheArgumentsMatchThePlaceholders()
+		public void UserRequestFormatsOnlyWhenTheArgumentsMatchThePlaceholders()
 		{
 			Func<LogCategory, string[], Ui.Answer> show = (category, messages) =>
 			{
@@ -123,7 +123,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J3_CrashReportIsWrittenBesideTheLog()
+		public void CrashReportIsWrittenBesideTheLog()
 		{
 			string[] lines = Ui.RunHostProcess("crash");
 			string error = lines.First(line => line.Contains("|E|Peltaro|Log|FatalExceptionHandling|"));
@@ -137,7 +137,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J3_ResourcesHoldEveryTextAndImageTheCodeReads()
+		public void ResourcesHoldEveryTextAndImageTheCodeReads()
 		{
 			foreach (System.Reflection.PropertyInfo resource in typeof(Properties.Resources).GetProperties(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
 				if (resource.Name != "Culture")
@@ -149,7 +149,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J3_UnexpectedOffersTheDetailsOnTheClipboard()
+		public void UnexpectedOffersTheDetailsOnTheClipboard()
 		{
 			Ui.Answer answer = Ui.Press("Yes");
 			Ui.Run(() => Unexpected.Show(new Exception("first fault")));
@@ -162,7 +162,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J4_LogListBoxShowsEntriesAndItsMenuCopiesCollectsDeletesAndShowsTheFolder()
+		public void LogListBoxShowsEntriesAndItsMenuCopiesCollectsDeletesAndShowsTheFolder()
 		{
 			string record = Ui.RecordOpened();
 			Ui.Run(() =>
@@ -207,7 +207,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J5_BackdoorDialogAnswersAndReopensWhereItWasClosed()
+		public void BackdoorDialogAnswersAndReopensWhereItWasClosed()
 		{
 			Ui.Answer answer = Ui.Press("No", dialog => dialog.Location = new Point(40, 50));
 			LogBackdoor first = Ui.Get(() => LogBackdoor.showDialog("text", "caption", MessageBoxButtons.YesNo, MessageBoxIcon.Question));
@@ -224,7 +224,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J25_DesignerVerbCopiesTheLogFileName()
+		public void DesignerVerbCopiesTheLogFileName()
 		{
 			DesignerVerbCollection verbs = new LogListBoxDesigner().Verbs;
 			Assert.Equal("Clipboard Copy Log Filename", Assert.Single(verbs.Cast<DesignerVerb>()).Text);

@@ -21,7 +21,7 @@ namespace Peltaro.Tests
 	public class SettingsTests
 	{
 		[Fact]
-		public void J18_WindowBoundsAndStateRestoreAForm()
+		public void WindowBoundsAndStateRestoreAForm()
 		{
 			WindowBoundsAndState state = new WindowBoundsAndState();
 			Ui.Run(() =>
@@ -46,7 +46,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J18_TabStopsAddUpTheirDifferences()
+		public void TabStopsAddUpTheirDifferences()
 		{
 			TabStops stops = new TabStops();
 			Assert.Equal(32, stops.StandardTab);
@@ -60,7 +60,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J18_DockLayoutsRestoreOrderSelectionAndPositions()
+		public void DockLayoutsRestoreOrderSelectionAndPositions()
 		{
 			Ui.Run(() =>
 			{
@@ -105,7 +105,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J19_AppSettingsSaveOnDisposeAndDiscard()
+		public void AppSettingsSaveOnDisposeAndDiscard()
 		{
 			Guid kept = Guid.NewGuid();
 			Guid dropped = Guid.NewGuid();
@@ -140,7 +140,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J19_XmlFileSerializerAndDefaults()
+		public void XmlFileSerializerAndDefaults()
 		{
 			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
 			XmlFileSerializer.Serialize(new Note { Text = "round" }, file);
@@ -157,7 +157,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J19_InspectorSettingsKeepTheTestPoint()
+		public void InspectorSettingsKeepTheTestPoint()
 		{
 			Ui.Run(() =>
 			{

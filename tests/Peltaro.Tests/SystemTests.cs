@@ -47,7 +47,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J9_SystemWatchesFocusAndMouseOfTheWorldView()
+		public void SystemWatchesFocusAndMouseOfTheWorldView()
 		{
 			HostForm host = Ui.Host;
 			Assert.Same(host, CistalkSystem.WorldView);
@@ -84,7 +84,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J9_SettingsAreSavedWhenTheUiThreadEnds()
+		public void SettingsAreSavedWhenTheUiThreadEnds()
 		{
 			string[] lines = Ui.RunHostProcess("");
 			Assert.Contains(lines, line => line.Contains("|Settings|SettingsSavingEventHandler|False|"));
@@ -93,7 +93,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J9_DoItAndFriendlyNamesAndMessageTrace()
+		public void DoItAndFriendlyNamesAndMessageTrace()
 		{
 			HostForm host = Ui.Host;
 			object asked = null;
@@ -122,7 +122,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J10_ConsoleOpensFromTheTrayMenuAndHidesWhenClosed()
+		public void ConsoleOpensFromTheTrayMenuAndHidesWhenClosed()
 		{
 			HostForm host = Ui.Host;
 			Cistalk.Options options = CistalkSystem.Options;
@@ -188,7 +188,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J11_InspectorShowsMembersOutlineValuesAndFinds()
+		public void InspectorShowsMembersOutlineValuesAndFinds()
 		{
 			HostForm host = Ui.Host;
 			Ui.Run(() => host.cFirst.Text = "inspected");
@@ -256,7 +256,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J12_PropertyViewShowsTheObject()
+		public void PropertyViewShowsTheObject()
 		{
 			Point point = new Point(1, 2);
 			PropertyView view = Ui.Get(() => new PropertyView(point));
@@ -266,7 +266,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J13_AltClickOpensAHaloWhoseEditorEditsTheControl()
+		public void AltClickOpensAHaloWhoseEditorEditsTheControl()
 		{
 			HostForm host = Ui.Host;
 			Ui.Run(() =>
@@ -328,7 +328,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J14_F1ShowsHelpAndEditModeSavesTheTopicIndex()
+		public void F1ShowsHelpAndEditModeSavesTheTopicIndex()
 		{
 			HostForm host = Ui.Host;
 			string folder = Path.Combine(Path.GetTempPath(), "peltaro-help-" + Guid.NewGuid().ToString("N"));
@@ -367,7 +367,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J14_HelpEditFormEnablesOkOnlyWithATopic()
+		public void HelpEditFormEnablesOkOnlyWithATopic()
 		{
 			Ui.Run(() =>
 			{

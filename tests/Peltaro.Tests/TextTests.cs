@@ -32,7 +32,7 @@ namespace Peltaro.Tests
 	public class TextTests
 	{
 		[Fact]
-		public void J20_TextStringSplitsEscapesAndReshapesText()
+		public void TextStringSplitsEscapesAndReshapesText()
 		{
 			TextString text = new TextString("one\r\ntwo\rthree\n");
 			Assert.Equal("two", text.GetLine(1));
@@ -72,7 +72,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J20_CharWrappedBreaksLinesToTheWidthAndClipboardText()
+		public void CharWrappedBreaksLinesToTheWidthAndClipboardText()
 		{
 			Ui.Run(() =>
 			{
@@ -91,7 +91,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J22_HexDumpsPadTheLastLine()
+		public void HexDumpsPadTheLastLine()
 		{
 			byte[] bytes = Enumerable.Range(0x41, 22).Select(b => (byte)b).ToArray();
 			bytes[1] = 0x0A;
@@ -109,7 +109,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J23_SmallHelpers()
+		public void SmallHelpers()
 		{
 			List<ControlTests.Choice> choices = new[] { "b", "c", "a" }.Select(n => new ControlTests.Choice { Name = n }).ToList();
 			PropertyDescriptor name = TypeDescriptor.GetProperties(typeof(ControlTests.Choice))["Name"];
@@ -155,7 +155,7 @@ namespace Peltaro.Tests
 		}
 
 		[Fact]
-		public void J24_DurationAndTimeCounterMeasureMilliseconds()
+		public void DurationAndTimeCounterMeasureMilliseconds()
 		{
 			Duration duration = new Duration();
 			TimeCounter counter = new TimeCounter();
