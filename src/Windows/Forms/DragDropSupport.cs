@@ -23,8 +23,7 @@ namespace Peltaro.Windows.Forms
 		
 		public DragDropSupport(TextBox textBox, DragDropData expectedData, string itemSeparator)
 		{
-			// The static separator serves ExpectsFilesOrFolders; each instance sets its own again
-			// before a drop.
+			// The static separator serves ExpectsFilesOrFolders; a drop uses the instance's own.
 			_itemSeparator = itemSeparator;
 			_separatorOfThis = itemSeparator;
 			_textBox = textBox;
@@ -42,11 +41,15 @@ namespace Peltaro.Windows.Forms
 
 		private void TextBox_DragDrop(object sender, DragEventArgs e)
 		{
-			_itemSeparator = _separatorOfThis;
-			(sender as TextBox).Text = ExpectsFilesOrFolders(e.Data, _expectedData);
+			(sender as TextBox).Text = ExpectsFilesOrFolders(e.Data, _expectedData, _separatorOfThis);
 		}
 			
 		public static string ExpectsFilesOrFolders(IDataObject dataObject, DragDropData expectedData)
+		{
+			return ExpectsFilesOrFolders(dataObject, expectedData, _itemSeparator);
+		}
+
+		private static string ExpectsFilesOrFolders(IDataObject dataObject, DragDropData expectedData, string itemSeparator)
 		{
 			// try FileSystem drag data
 			string[] dragData = dataObject.GetData("FileDrop", true) as String[];
@@ -84,7 +87,7 @@ namespace Peltaro.Windows.Forms
 					}
 					
 					// Set after the first item, so no separator comes before it.
-					_separator = _itemSeparator;
+					_separator = itemSeparator;
 				}
 			}
 			else
